@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+
+namespace SilverCircus
+{
+    public class Brick1: Brick
+    {
+        new private static List<Brick> bricks = new List<Brick>();
+
+        protected override List<Brick> getBricks()
+        {
+            return bricks;
+        }
+
+        // Static
+        public static List<Brick> GetBricks() 
+        {
+            return bricks;
+        }
+
+        public override int Points
+        {
+            get { return 50; }
+        }
+
+        #region Static Methods
+        public static void Reset() 
+        {
+            foreach (Brick b in bricks)
+            {
+                b.reset();
+            }
+        }
+        #endregion Static Methods
+        public Brick1()
+        {
+            // Add them so resets and other behaviours are available
+            bricks.Add(this);
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Interactivity;
+using System.Windows.Input;
+
+namespace SilverCircus
+{
+    public class InitialHelp: Behavior<FrameworkElement>
+    {
+        public static List<InitialHelp> instances = new List<InitialHelp>();
+
+        public InitialHelp()
+        {
+        }
+ 
+        // Attach 
+        protected override void OnAttached()
+        {
+            base.OnAttached();
+            instances.Add(this);
+            AssociatedObject.Loaded += new RoutedEventHandler(AssociatedObject_Loaded);
+        }
+ 
+        private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
+        {
+            UIElement root = Application.Current.RootVisual as UIElement;
+
+            // Hook up the mouse event so we know when mouse is down
+            root.MouseLeftButtonDown += new MouseButtonEventHandler(parent_MouseLeftButtonDown);
+        }
+ 
+        private void parent_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            UIElement parent = AssociatedObject as UIElement;
+            parent.Visibility = Visibility.Collapsed;
+        }
+ 
+        protected override void OnDetaching()
+        {
+            base.OnDetaching();
+
+            // Remove instance
+            instances.Remove(this);
+        }
+
+        #region Static Methods
+        public static void Show() 
+        {
+            foreach (InitialHelp i in instances)
+            {
+                UIElement parent = i.AssociatedObject as UIElement;
+                parent.Visibility = Visibility.Visible;
+            }
+        }
+        #endregion Static Methods
+   }
+}

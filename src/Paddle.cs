@@ -1,0 +1,231 @@
+using System;
+using System.Windows;
+using System.Windows.Interactivity;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+using System.Windows.Browser;
+
+namespace SilverCircus
+{
+    public enum PaddleState 
+    {
+        LeftUp,
+        RightUp
+    }
+
+    public class Paddle: Behavior<FrameworkElement>
+    {
+        // Graphical
+        private Rect boundingBox, lastMove;
+        private FrameworkElement leftTrigger, rightTrigger;
+        private double friction = 320; // px/second^2
+        private DateTime last = DateTime.MinValue;    // Last time that a frame was rendere
+        private double vx;
+        private PaddleState state = PaddleState.RightUp;
+
+        // Static so that any jumper can access the unique paddle
+        private static Paddle instance;
+
+        // Static methods
+        public static Paddle GetInstance()
+        {
+            return instance;
+        }
+
+        public Rect BoundingBox 
+        {
+            get { return boundingBox; }
+        }
+
+        public double VelocityX 
+        {
+            get { return vx; }
+        }
+
+        public PaddleState State 
+        {
+            get { return state; }
+        }
+
+        // Public so that the XAML parser can instantiate it
+        public Paddle()
+        {
+            instance = this;
+        }
+
+        // Attach the event and start running at the rendering frame rate
+        protected override void OnAttached()
+        {
+            base.OnAttached();
+
+            // Local shortcut
+            FrameworkElement parent = this.AssociatedObject;
+
+            boundingBox.X = Canvas.GetLeft(parent);
+            boundingBox.Y = Canvas.GetTop(parent);
+
+            MainPage main = parent.Parent as MainPage;
+            this.leftTrigger = main.FindName("PaddleLeft") as FrameworkElement;
+            this.rightTrigger = main.FindName("PaddleRight") as FrameworkElement;
+
+            AssociatedObject.Loaded += new RoutedEventHandler(Loaded);
+            AssociatedObject.MouseLeftButtonDown +=new MouseButtonEventHandler(MouseLeftButtonDown);
+            // Register the event so we process pending moves
+            AssociatedObject.MouseMove += new MouseEventHandler(AssociatedObject_MouseMove);
+        }
+ 
+        #region Static Methods
+        // Occurs when the Loaded event is raised on our UserControl.
+        private void Loaded(object sender, RoutedEventArgs e)
+        {
+            // Hook up the mouse event so we know when mouse is down
+            AssociatedObject.MouseLeftButtonDown += new MouseButtonEventHandler(MouseLeftButtonDown);
+            System.Windows.Media.CompositionTarget.Rendering += new EventHandler(CompositionTarget_Rendering);
+
+        }
+
+        #endregion Static Methods
+
+        public void ToggleState()
+        {
+            flipTransform.ScaleX = 1;
+            flipTransform.ScaleY = -1;
+            flipTransform.CenterY = boundingBox.Height/2;
+            AssociatedObject.RenderTransform = flipTransform;
+
+            if (state == PaddleState.LeftUp)
+                state = PaddleState.RightUp;
+            else
+                state = PaddleState.LeftUp;
+
+        }
+
+        private ScaleTransform flipTransform = new ScaleTransform();
+
+        // both the trigger rectangles and the paddle itself
+        private void MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            Point p = e.GetPosition(AssociatedObject);
+
+            // On paddle rotation
+            if (this.rightTrigger.Visibility==Visibility.Visible && 
+                Utilities.AreColliding(new Rect(p, new Size(1,1)), rightTrigger))
+            {
+                ToggleState();
+                rightTrigger.Visibility = Visibility.Collapsed;
+                e.Handled = true;
+            }
+            if(this.leftTrigger.Visibility==Visibility.Visible &&
+                Utilities.AreColliding(new Rect(p, new Size(1,1)), this.leftTrigger))
+            {
+                ToggleState();
+                leftTrigger.Visibility = Visibility.Collapsed;
+                e.Handled = true;
+            }
+
+            // Control movement
+            if (Utilities.AreColliding(new Rect(p, new Size(1, 1)), boundingBox))
+            {
+                lastMove.X = p.X;
+                lastMove.Y = p.Y;
+            }
+            else
+            {
+                lastMove.X = -1;
+                lastMove.Y = -1;
+            }
+
+            last = DateTime.Now;
+            vx = 0;
+        }
+
+        private void AssociatedObject_MouseMove(object sender, MouseEventArgs e)
+        {
+            if (lastMove.X != -1)
+            {
+                FrameworkElement parent = this.AssociatedObject;
+                Point p = e.GetPosition(parent);
+
+                // X displacement and time
+                if (lastMove.X != -1)
+                {
+                    double dx = p.X - lastMove.X;
+                    int dt = (int)(DateTime.Now - last).Ticks;
+                    last = DateTime.Now;
+
+                    // Transform to pixels and seconds
+                    vx = dx / (dt/10000000.0);
+                }
+
+                lastMove.X = p.X;
+                lastMove.Y = p.Y;
+            }
+        }
+
+        // Called every frame so we can draw properly.  At modern monitor frame rates, this
+        // is way faster than any human can see or need to update the graphics.
+        private void CompositionTarget_Rendering(object sender, EventArgs e)
+        {
+            FrameworkElement parent = this.AssociatedObject;
+
+            boundingBox.Width = parent.ActualWidth;
+            boundingBox.Height = parent.ActualHeight;
+
+            if (lastMove.X != -1)
+            {
+                // Movement
+                double moveX = vx * 30/1000;
+                double x = boundingBox.X + moveX;
+                if ( x >=0 && x + boundingBox.Width <= Utilities.WIDTH-1)
+                {
+                    // True movement
+                    lastMove.X += moveX;
+                    boundingBox.X = x;
+                }
+                else 
+                {
+                    // Reached the ends, no movement available
+                    if ( boundingBox.X + boundingBox.Width > Utilities.WIDTH-1)
+                    {
+                         lastMove.X += Utilities.WIDTH-1-boundingBox.X-boundingBox.Width;
+                         boundingBox.X = Utilities.WIDTH-1-boundingBox.Width;
+                    }
+                    if ( boundingBox.X < 0)
+                    {
+                        lastMove.X -= boundingBox.X;
+                        boundingBox.X = 0;
+                    }
+                }
+
+                // Friction
+                if (state == PaddleState.LeftUp)
+                {
+                    vx -= friction / 30;
+                    if (vx < 0) vx = 0;
+                }
+                else if (state == PaddleState.RightUp)    
+                {
+                    vx += friction / 30;
+                    if (vx > 0) vx = 0;
+                }
+            }
+
+            // Set the visual position
+            Canvas.SetLeft(parent, boundingBox.X);
+        }
+
+        // Dispose 
+        protected override void OnDetaching()
+        {
+            base.OnDetaching();
+
+            // Remove static instance
+            instance = null;
+
+            // remove event
+            System.Windows.Media.CompositionTarget.Rendering -= new EventHandler(CompositionTarget_Rendering);
+        }
+    }
+}
