@@ -6,10 +6,7 @@ using System.Windows.Input;
 using System.Windows.Interactivity;
 using System.Windows.Controls;
 using System.Windows.Media;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using System.Windows.Automation.Peers;
 using System.Windows.Browser;
 using System.Windows.Threading;
 

@@ -9,7 +9,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -23,7 +22,7 @@ namespace SilverCircus
 		RightUp
 	}
 
-	public class Paddle : Behavior<FrameworkElement>
+	public partial class Paddle : Behavior<FrameworkElement>
 	{
 		/// <summary>
 		/// Only one Paddle may be attached at a time: OnAttached throws if this is already set,
@@ -70,6 +69,9 @@ namespace SilverCircus
 			oldX = boundingBox.X = Canvas.GetLeft(AssociatedObject);
 			boundingBox.Y = Canvas.GetTop(AssociatedObject);
 			AssociatedObject.SizeChanged += new SizeChangedEventHandler(SizeChanged);
+			AssociatedObject.MouseLeftButtonDown +=new MouseButtonEventHandler(AssociatedObject_MouseLeftButtonDown);
+			// Register the event so we process pending moves
+			AssociatedObject.MouseMove += new MouseEventHandler(AssociatedObject_MouseMove);
 		}
 
 		void SizeChanged(object sender, SizeChangedEventArgs e)
@@ -89,6 +91,12 @@ namespace SilverCircus
 			parent.MouseMove += new MouseEventHandler(parent_MouseMove);
 			parent.MouseLeftButtonDown += new MouseButtonEventHandler(MouseLeftButtonDown);
 			active = true;
+			System.Windows.Media.CompositionTarget.Rendering += new EventHandler(CompositionTarget_Rendering);
+
+			// The triggers are looked up in the page, which is the root visual by now
+			MainPage main = Application.Current.RootVisual as MainPage;
+			this.leftTrigger = main.FindName("PaddleLeft") as FrameworkElement;
+			this.rightTrigger = main.FindName("PaddleRight") as FrameworkElement;
 
 			flipTransform.ScaleX = -1;
 			flipTransform.CenterX = AssociatedObject.ActualWidth / 2;
@@ -184,6 +192,12 @@ namespace SilverCircus
 
 			// Cleared so that another Paddle can attach later.
 			instance = null;
+
+			// remove event
+			AssociatedObject.SizeChanged -= new SizeChangedEventHandler(SizeChanged);
+			AssociatedObject.MouseLeftButtonDown -= new MouseButtonEventHandler(AssociatedObject_MouseLeftButtonDown);
+			AssociatedObject.MouseMove -= new MouseEventHandler(AssociatedObject_MouseMove);
+			System.Windows.Media.CompositionTarget.Rendering -= new EventHandler(CompositionTarget_Rendering);
 
 			if (active)
 			{

@@ -9,103 +9,15 @@ using System.Windows.Browser;
 
 namespace SilverCircus
 {
-    public enum PaddleState 
-    {
-        LeftUp,
-        RightUp
-    }
-
-    public class Paddle: Behavior<FrameworkElement>
+    public partial class Paddle: Behavior<FrameworkElement>
     {
         // Graphical
-        private Rect boundingBox, lastMove;
+        private Rect lastMove = new Rect(new Point(-1, -1), new Size());    // -1: no push
         private FrameworkElement leftTrigger, rightTrigger;
         private double friction = 320; // px/second^2
-        private DateTime last = DateTime.MinValue;    // Last time that a frame was rendere
-        private double vx;
-        private PaddleState state = PaddleState.RightUp;
-
-        // Static so that any jumper can access the unique paddle
-        private static Paddle instance;
-
-        // Static methods
-        public static Paddle GetInstance()
-        {
-            return instance;
-        }
-
-        public Rect BoundingBox 
-        {
-            get { return boundingBox; }
-        }
-
-        public double VelocityX 
-        {
-            get { return vx; }
-        }
-
-        public PaddleState State 
-        {
-            get { return state; }
-        }
-
-        // Public so that the XAML parser can instantiate it
-        public Paddle()
-        {
-            instance = this;
-        }
-
-        // Attach the event and start running at the rendering frame rate
-        protected override void OnAttached()
-        {
-            base.OnAttached();
-
-            // Local shortcut
-            FrameworkElement parent = this.AssociatedObject;
-
-            boundingBox.X = Canvas.GetLeft(parent);
-            boundingBox.Y = Canvas.GetTop(parent);
-
-            MainPage main = parent.Parent as MainPage;
-            this.leftTrigger = main.FindName("PaddleLeft") as FrameworkElement;
-            this.rightTrigger = main.FindName("PaddleRight") as FrameworkElement;
-
-            AssociatedObject.Loaded += new RoutedEventHandler(Loaded);
-            AssociatedObject.MouseLeftButtonDown +=new MouseButtonEventHandler(MouseLeftButtonDown);
-            // Register the event so we process pending moves
-            AssociatedObject.MouseMove += new MouseEventHandler(AssociatedObject_MouseMove);
-        }
- 
-        #region Static Methods
-        // Occurs when the Loaded event is raised on our UserControl.
-        private void Loaded(object sender, RoutedEventArgs e)
-        {
-            // Hook up the mouse event so we know when mouse is down
-            AssociatedObject.MouseLeftButtonDown += new MouseButtonEventHandler(MouseLeftButtonDown);
-            System.Windows.Media.CompositionTarget.Rendering += new EventHandler(CompositionTarget_Rendering);
-
-        }
-
-        #endregion Static Methods
-
-        public void ToggleState()
-        {
-            flipTransform.ScaleX = 1;
-            flipTransform.ScaleY = -1;
-            flipTransform.CenterY = boundingBox.Height/2;
-            AssociatedObject.RenderTransform = flipTransform;
-
-            if (state == PaddleState.LeftUp)
-                state = PaddleState.RightUp;
-            else
-                state = PaddleState.LeftUp;
-
-        }
-
-        private ScaleTransform flipTransform = new ScaleTransform();
 
         // both the trigger rectangles and the paddle itself
-        private void MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void AssociatedObject_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             Point p = e.GetPosition(AssociatedObject);
 
@@ -126,7 +38,7 @@ namespace SilverCircus
             }
 
             // Control movement
-            if (Utilities.AreColliding(new Rect(p, new Size(1, 1)), boundingBox))
+            if (Utilities.AreColliding(new Rect(e.GetPosition(null), new Size(1, 1)), boundingBox))
             {
                 lastMove.X = p.X;
                 lastMove.Y = p.Y;
@@ -214,18 +126,6 @@ namespace SilverCircus
 
             // Set the visual position
             Canvas.SetLeft(parent, boundingBox.X);
-        }
-
-        // Dispose 
-        protected override void OnDetaching()
-        {
-            base.OnDetaching();
-
-            // Remove static instance
-            instance = null;
-
-            // remove event
-            System.Windows.Media.CompositionTarget.Rendering -= new EventHandler(CompositionTarget_Rendering);
         }
     }
 }
