@@ -43,12 +43,12 @@ namespace Silverlight
                 Guard(media.End);
         }
 
-        // Runs frames for that long, paced in real time at the host's MaxFrameRate
+        // Runs the frames of that long, at least one, paced in real time at the host's MaxFrameRate
         public static void Run(TimeSpan duration)
         {
             var clock = Stopwatch.StartNew();
             var frame = TimeSpan.FromSeconds(1.0 / Application.Current.Host.Settings.MaxFrameRate);
-            for (int count = 1; clock.Elapsed < duration; count++)
+            for (int count = 1; count <= Math.Max(1, Math.Round(duration / frame)); count++)
             {
                 Frame();
                 var wait = frame * count - clock.Elapsed;
