@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Interactivity;
 using System.Windows.Media;
 using System.Windows.Threading;
 
@@ -127,7 +128,7 @@ namespace Silverlight
                 text.Append(' ', depth * 2).Append(element.GetType().Name);
                 if (!string.IsNullOrEmpty(element.Name))
                     text.Append(' ').Append(element.Name);
-                foreach (var behavior in element.Behaviors ?? Enumerable.Empty<System.Windows.Interactivity.Behavior>())
+                foreach (var behavior in element.Behaviors ?? Enumerable.Empty<Behavior>())
                     text.Append(" [").Append(behavior.GetType().Name).Append(']');
                 text.Append($" at {at.X:0},{at.Y:0} size {element.ActualWidth:0}x{element.ActualHeight:0}");
                 if (element.Visibility != Visibility.Visible)
