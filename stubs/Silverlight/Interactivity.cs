@@ -6,7 +6,6 @@ namespace System.Windows.Interactivity
     public abstract class Behavior
     {
         internal abstract void Attach(UIElement element);
-        internal abstract void Detach();
     }
 
     public abstract class Behavior<T> : Behavior where T : UIElement
@@ -26,15 +25,9 @@ namespace System.Windows.Interactivity
             AssociatedObject = (T)element;
             OnAttached();
         }
-
-        internal override void Detach()
-        {
-            OnDetaching();
-            AssociatedObject = null;
-        }
     }
 
-    // Adding a behaviour attaches it to the element, removing it detaches it
+    // Adding a behaviour attaches it to the element
     public class BehaviorCollection : Collection<Behavior>
     {
         readonly UIElement element;
@@ -48,12 +41,6 @@ namespace System.Windows.Interactivity
         {
             base.InsertItem(index, item);
             item.Attach(element);
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].Detach();
-            base.RemoveItem(index);
         }
     }
 
