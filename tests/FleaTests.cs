@@ -35,7 +35,7 @@ namespace SilverCircus.Tests
             Game.DropOnSeesaw();
             var thrown = Game.SittingFlea;
             // No balloons in the way to the top; a fast move against the pedestal gives the seesaw speed
-            foreach (var balloon in Brick1.GetBricks().Concat(Brick2.GetBricks()).Concat(Brick3.GetBricks()))
+            foreach (var balloon in Game.Balloons)
                 balloon.IsActive = false;
             Plugin.Move(660, 300);
             Thread.Sleep(2);
@@ -86,7 +86,7 @@ namespace SilverCircus.Tests
                 int score = int.Parse(Game.Score);
                 row.ForEach(b => b.ToggleState());
                 Assert.Equal(score + 10 * points, int.Parse(Game.Score));
-                Assert.Contains(Enumerable.Range(1, 8).Select(i => Game.Find<MediaElement>("Channel" + i)),
+                Assert.Contains(Game.Channels,
                     c => c.Source.OriginalString == "/applause.wma" && c.CurrentState == System.Windows.Media.MediaElementState.Playing);
                 Assert.All(row, b => Assert.True(b.IsActive));
             }

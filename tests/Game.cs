@@ -35,6 +35,8 @@ namespace SilverCircus.Tests
         public static FrameworkElement SeesawElement => Find<FrameworkElement>("Seesaw");
         public static string Score => Find<TextBlock>("Score").Text;
         public static string Lives => Find<TextBlock>("Lives").Text;
+        public static MediaElement[] Channels => Enumerable.Range(1, 8).Select(i => Find<MediaElement>("Channel" + i)).ToArray();
+        public static Brick[] Balloons => Brick1.GetBricks().Concat(Brick2.GetBricks()).Concat(Brick3.GetBricks()).ToArray();
 
         public static T Find<T>(string name)
         {
@@ -62,6 +64,12 @@ namespace SilverCircus.Tests
         {
             if (Fleas.Any(UpsideDown))
                 Plugin.Run(TimeSpan.FromSeconds(1.1));
+            Replay();
+        }
+
+        // Shows the game over dialog and clicks its Replay
+        public static void Replay()
+        {
             Page.ShowGameOverDialog();
             Click(400, 360);
             Plugin.Frame();

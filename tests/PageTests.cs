@@ -51,19 +51,15 @@ namespace SilverCircus.Tests
             Plugin.Run(TimeSpan.FromSeconds(0.2));
             Assert.NotEqual(Game.WaitingTop, Canvas.GetTop(flea));
 
-            Game.Page.ShowGameOverDialog();
-            Game.Click(400, 360);
-            Plugin.Frame();
+            Game.Replay();
             Assert.Equal(Visibility.Collapsed, Game.Find<UIElement>("GameOverDialog").Visibility);
             Assert.Equal("0", Game.Score);
             Assert.Equal("3", Game.Lives);
-            Assert.All(Brick1.GetBricks().Concat(Brick2.GetBricks()).Concat(Brick3.GetBricks()), b => Assert.True(b.IsActive));
+            Assert.All(Game.Balloons, b => Assert.True(b.IsActive));
             Assert.Equal(Game.WaitingTop, Canvas.GetTop(flea));
             Assert.Equal(Visibility.Visible, Game.Find<UIElement>("StartHelp").Visibility);
             Assert.Equal(Visibility.Visible, Game.Find<UIElement>("SeesawHelp").Visibility);
         }
-
-        static MediaElement[] Channels => Enumerable.Range(1, 8).Select(i => Game.Find<MediaElement>("Channel" + i)).ToArray();
 
         [Fact]
         public void AudioStateMutesAndUnmutesWithoutLaunching()
@@ -76,13 +72,13 @@ namespace SilverCircus.Tests
             Plugin.Press(780, 95);
             Plugin.Run(TimeSpan.FromSeconds(0.1));
             Assert.True(music.IsMuted);
-            Assert.All(Channels, c => Assert.True(c.IsMuted));
+            Assert.All(Game.Channels, c => Assert.True(c.IsMuted));
             Assert.Equal(Visibility.Visible, off.Visibility);
             Assert.Equal(Game.WaitingTop, Canvas.GetTop(flea));
 
             Plugin.Press(780, 95);
             Assert.False(music.IsMuted);
-            Assert.All(Channels, c => Assert.False(c.IsMuted));
+            Assert.All(Game.Channels, c => Assert.False(c.IsMuted));
             Assert.Equal(Visibility.Collapsed, off.Visibility);
         }
 
@@ -105,13 +101,13 @@ namespace SilverCircus.Tests
             Plugin.Frame();
             for (int i = 1; i <= 8; i++)
                 Utilities.PlaySound("sound" + i + ".wma");
-            Assert.All(Channels, c => Assert.Equal(MediaElementState.Playing, c.CurrentState));
-            Assert.Equal(Enumerable.Range(1, 8).Select(i => "/sound" + i + ".wma"), Channels.Select(c => c.Source.OriginalString));
+            Assert.All(Game.Channels, c => Assert.Equal(MediaElementState.Playing, c.CurrentState));
+            Assert.Equal(Enumerable.Range(1, 8).Select(i => "/sound" + i + ".wma"), Game.Channels.Select(c => c.Source.OriginalString));
 
             Utilities.PlaySound("sound9.wma");
-            Assert.Equal("/sound9.wma", Channels[0].Source.OriginalString);
-            Assert.Equal(MediaElementState.Playing, Channels[0].CurrentState);
-            Assert.Equal("/sound2.wma", Channels[1].Source.OriginalString);
+            Assert.Equal("/sound9.wma", Game.Channels[0].Source.OriginalString);
+            Assert.Equal(MediaElementState.Playing, Game.Channels[0].CurrentState);
+            Assert.Equal("/sound2.wma", Game.Channels[1].Source.OriginalString);
         }
 
         [Fact]
