@@ -84,6 +84,9 @@ namespace SilverCircus
         protected override void OnDetaching()
         {
             base.OnDetaching();
+            getBricks().Remove(this);
+            AssociatedObject.Loaded -= new RoutedEventHandler(AssociatedObject_Loaded);
+            System.Windows.Media.CompositionTarget.Rendering -= new EventHandler(CompositionTarget_Rendering);
         }
 
         public void ToggleState()

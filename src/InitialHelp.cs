@@ -41,6 +41,8 @@ namespace SilverCircus
 
             // Remove instance
             instances.Remove(this);
+            AssociatedObject.Loaded -= new RoutedEventHandler(AssociatedObject_Loaded);
+            Application.Current.RootVisual.MouseLeftButtonDown -= new MouseButtonEventHandler(parent_MouseLeftButtonDown);
         }
 
         #region Static Methods

@@ -311,7 +311,7 @@ namespace SilverCircus
                         oj.vx = vx + paddle.VelocityX/8;  // Paddle movement
                         // Force movement in paddle
                         if (Math.Abs(oj.vx)<80)
-                            oj.vx = Math.Sign(oj.vx)*80;
+                            oj.vx = (oj.vx < 0 ? -80 : 80);
 
                         oj.boundingBox.Y = paddle.BoundingBox.Y - oj.boundingBox.Height - 1;
                         oj.isMoving = true;
@@ -341,7 +341,7 @@ namespace SilverCircus
 
                         // Force min movement
                         if (Math.Abs(oj.vx)<80)
-                            oj.vx = Math.Sign(oj.vx)*80;
+                            oj.vx = (oj.vx < 0 ? -80 : 80);
 
                         oj.boundingBox.Y = paddle.BoundingBox.Y - oj.boundingBox.Height - 1;
                         oj.isMoving = true;
@@ -461,6 +461,9 @@ namespace SilverCircus
 
             // Dispose, remove flea
             jumpers.Remove(this);
+            AssociatedObject.Loaded -= new RoutedEventHandler(Loaded);
+            System.Windows.Media.CompositionTarget.Rendering -= new EventHandler(CompositionTarget_Rendering);
+            Application.Current.RootVisual.MouseLeftButtonDown -= new MouseButtonEventHandler(MouseLeftButtonDown);
         }
     }
 }

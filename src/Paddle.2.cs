@@ -138,10 +138,10 @@ namespace SilverCircus
 				last = now;
 			else
 			{
-				// The elapsed time is built from its seconds and milliseconds parts. Moving from
+				// The elapsed time is taken in whole milliseconds. Moving from
 				// 260 to 270 in 25 ms gives vx = 10 / 0.025 = 400 pixels per second. A zero dt
 				// keeps the previous vx, and vx is taken before any block or edge clamping.
-				double dt = (now - last).Seconds + (now - last).Milliseconds / 1000.0;
+				double dt = Math.Floor((now - last).TotalMilliseconds) / 1000.0;
 				if (dt > 0)
 					vx = (x - oldX) / dt;
 
@@ -194,6 +194,7 @@ namespace SilverCircus
 			instance = null;
 
 			// remove event
+			AssociatedObject.Loaded -= new RoutedEventHandler(Loaded);
 			AssociatedObject.SizeChanged -= new SizeChangedEventHandler(SizeChanged);
 			AssociatedObject.MouseLeftButtonDown -= new MouseButtonEventHandler(AssociatedObject_MouseLeftButtonDown);
 			AssociatedObject.MouseMove -= new MouseEventHandler(AssociatedObject_MouseMove);

@@ -64,11 +64,12 @@ namespace SilverCircus
                 if (lastMove.X != -1)
                 {
                     double dx = p.X - lastMove.X;
-                    int dt = (int)(DateTime.Now - last).Ticks;
+                    long dt = (DateTime.Now - last).Ticks;
                     last = DateTime.Now;
 
-                    // Transform to pixels and seconds
-                    vx = dx / (dt/10000000.0);
+                    // Transform to pixels and seconds; no time passed, no new speed
+                    if (dt > 0)
+                        vx = dx / (dt/10000000.0);
                 }
 
                 lastMove.X = p.X;

@@ -56,6 +56,8 @@ namespace SilverCircus
             // Remove instance
             instances.Remove(this);
             System.Windows.Media.CompositionTarget.Rendering -= new EventHandler(CompositionTarget_Rendering);
+            AssociatedObject.Loaded -= new RoutedEventHandler(AssociatedObject_Loaded);
+            Application.Current.RootVisual.MouseLeftButtonDown -= new MouseButtonEventHandler(parent_MouseLeftButtonDown);
         }
 
         #region Static Methods

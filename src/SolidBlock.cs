@@ -79,6 +79,7 @@ namespace SilverCircus
 		{
 			base.OnDetaching();
 			blockList.Remove(this);
+			AssociatedObject.Loaded -= new RoutedEventHandler(Loaded);
 			CompositionTarget.Rendering -= new EventHandler(CompositionTarget_Rendering);
 	
 		}

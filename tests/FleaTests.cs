@@ -27,6 +27,8 @@ namespace SilverCircus.Tests
             Plugin.Run(TimeSpan.FromSeconds(0.2));
             Assert.True(Canvas.GetTop(sitting) < top);
             Assert.Equal(Game.SittingTop, Canvas.GetTop(falling));
+
+            Assert.Empty(Game.PlayAfterDetaching(new Jumper()));
         }
 
         [Fact]
@@ -55,7 +57,7 @@ namespace SilverCircus.Tests
             Assert.True(top);
         }
 
-        static UIElement[] Balloons<T>() where T : Brick
+        static UIElement[] Attached<T>() where T : Behavior
         {
             var page = (Canvas)Game.Page.Content;
             return page.Children.Where(e => Interaction.GetBehaviors(e).OfType<T>().Any()).ToArray();
@@ -64,7 +66,7 @@ namespace SilverCircus.Tests
         [Fact]
         public void BalloonRowsDriftAndWrapAndScoreWhenHitOrCleared()
         {
-            var last = Balloons<Brick1>().OrderBy(Canvas.GetLeft).Last();
+            var last = Attached<Brick1>().OrderBy(Canvas.GetLeft).Last();
             double left = Canvas.GetLeft(last);
             Assert.True(Game.RunUntil(() =>
             {
@@ -75,23 +77,25 @@ namespace SilverCircus.Tests
                 return wrapped;
             }, 3));
 
-            // The flea thrown straight up hits one or two balloons of the lowest row
+            // The thrown flea hits one or two balloons of the lowest row
             Game.DropOnSeesaw();
             Assert.True(Game.RunUntil(() => int.Parse(Game.Score) > 1, 4));
             Plugin.Frame();
-            Assert.Equal(int.Parse(Game.Score) - 1, 10 * Balloons<Brick3>().Count(b => b.Visibility == Visibility.Collapsed));
+            Assert.Equal(int.Parse(Game.Score) - 1, 10 * Attached<Brick3>().Count(b => b.Visibility == Visibility.Collapsed));
 
             foreach (var (row, points) in new[] { (Brick1.GetBricks(), 50), (Brick2.GetBricks(), 20), (Brick3.GetBricks(), 10) })
             {
                 int score = int.Parse(Game.Score);
-                row.ForEach(b => b.ToggleState());
+                row.Where(b => b.IsActive).ToList().ForEach(b => b.ToggleState());
                 Assert.Equal(score + 10 * points, int.Parse(Game.Score));
                 Assert.Contains(Game.Channels,
                     c => c.Source.OriginalString == "/applause.wma" && c.CurrentState == System.Windows.Media.MediaElementState.Playing);
                 Assert.All(row, b => Assert.True(b.IsActive));
             }
             Plugin.Frame();
-            Assert.All(Balloons<Brick3>(), b => Assert.Equal(Visibility.Visible, b.Visibility));
+            Assert.All(Attached<Brick3>(), b => Assert.Equal(Visibility.Visible, b.Visibility));
+
+            Assert.Empty(Game.PlayAfterDetaching(new Brick1()));
         }
 
         [Fact]
@@ -102,16 +106,21 @@ namespace SilverCircus.Tests
             Plugin.Frame();
             Assert.Equal(580, Canvas.GetLeft(Game.SeesawElement));
 
-            // Thrown straight up from the seesaw's right end, the flea comes down on the pedestal's edge
-            Game.DropOnSeesaw();
-            var thrown = Game.SittingFlea;
-            Assert.True(Game.RunUntil(() => Canvas.GetTop(thrown) == 520 - 30, 5));
+            // Dropped straight down on the right pedestal, moved under it, the flea bounces off its top
+            Game.Fresh();
+            Game.PlaceSeesaw(200);
+            var pedestal = Attached<SolidBlock>().Last();
+            Canvas.SetLeft(pedestal, 560);
+            var flea = Game.WaitingFlea;
+            Plugin.Press(400, 300);
+            Assert.True(Game.RunUntil(() => Canvas.GetTop(flea) == 520 - 30, 5));
             Plugin.Run(TimeSpan.FromSeconds(0.1));
-            Assert.True(Canvas.GetTop(thrown) < 520 - 30);
+            Canvas.SetLeft(pedestal, 740);
+            Assert.True(Canvas.GetTop(flea) < 520 - 30);
 
             // Thrown right, it hits the pedestal's side at once and comes back
             Game.DropOnSeesaw();
-            thrown = Game.SittingFlea;
+            var thrown = Game.SittingFlea;
             Thread.Sleep(20);
             Plugin.Move(700, 300);
             Assert.True(Game.RunUntil(() => Game.Score == "1", 3));

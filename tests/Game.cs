@@ -1,11 +1,13 @@
 // The game as the stand-in's plug-in starts App, once for all the tests that play it: Silverlight allows one
 // Application, and the behaviours keep static lists.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Interactivity;
 using System.Windows.Media;
 using Silverlight;
 using Xunit;
@@ -91,6 +93,29 @@ namespace SilverCircus.Tests
             Plugin.Press(400, 300);
             if (Seesaw.State != PaddleState.LeftUp)
                 Plugin.Press(400, 300);
+        }
+
+        // Attaches the behaviour to an element that joins the page, detaches it, loads the element once more and
+        // takes it off; returns what the game's handlers throw in a frame, a press and a Replay after that
+        public static Exception[] PlayAfterDetaching(Behavior behavior)
+        {
+            var element = new Canvas { Width = 30, Height = 30 };
+            var page = (Canvas)Page.Content;
+            Interaction.GetBehaviors(element).Add(behavior);
+            page.Children.Add(element);
+            Interaction.GetBehaviors(element).Remove(behavior);
+            page.Children.Remove(element);
+            page.Children.Add(element);
+            page.Children.Remove(element);
+
+            var errors = new List<Exception>();
+            EventHandler<ApplicationUnhandledExceptionEventArgs> record = (sender, e) => errors.Add(e.ExceptionObject);
+            Application.Current.UnhandledException += record;
+            Plugin.Frame();
+            Plugin.Press(400, 300);
+            Replay();
+            Application.Current.UnhandledException -= record;
+            return errors.ToArray();
         }
 
         public static bool RunUntil(Func<bool> done, double seconds)

@@ -85,6 +85,9 @@ namespace SilverCircus.Tests
             Plugin.Press(400, 300);
             Assert.Equal(Visibility.Collapsed, initialHelp.Visibility);
             Assert.Equal(Visibility.Collapsed, seesawHelp.Visibility);
+
+            Assert.Empty(Game.PlayAfterDetaching(new PaddleHelp()));
+            Assert.Empty(Game.PlayAfterDetaching(new InitialHelp()));
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stands in for Silverlight's System.Windows.Controls types, with only the members the game calls.
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Media;
 
@@ -14,7 +15,12 @@ namespace System.Windows.Controls
 
     public class Canvas : FrameworkElement
     {
-        public List<UIElement> Children { get; } = new List<UIElement>();
+        public Canvas()
+        {
+            Children = new UIElementCollection(this);
+        }
+
+        public UIElementCollection Children { get; }
 
         internal override IEnumerable<FrameworkElement> VisualChildren => Children.Cast<FrameworkElement>();
 
@@ -36,6 +42,32 @@ namespace System.Windows.Controls
         public static void SetTop(UIElement element, double length)
         {
             element.Top = length;
+        }
+    }
+
+    // An element added to a canvas on screen is loaded; a removed one leaves the tree
+    public class UIElementCollection : Collection<UIElement>
+    {
+        readonly Canvas canvas;
+
+        internal UIElementCollection(Canvas canvas)
+        {
+            this.canvas = canvas;
+        }
+
+        protected override void InsertItem(int index, UIElement item)
+        {
+            base.InsertItem(index, item);
+            var element = (FrameworkElement)item;
+            element.Parent = canvas;
+            if (canvas.IsOnScreen)
+                FrameworkElement.Load(element);
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            this[index].Parent = null;
+            base.RemoveItem(index);
         }
     }
 

@@ -6,6 +6,7 @@ namespace System.Windows.Interactivity
     public abstract class Behavior
     {
         internal abstract void Attach(UIElement element);
+        internal abstract void Detach();
     }
 
     public abstract class Behavior<T> : Behavior where T : UIElement
@@ -25,9 +26,15 @@ namespace System.Windows.Interactivity
             AssociatedObject = (T)element;
             OnAttached();
         }
+
+        internal override void Detach()
+        {
+            OnDetaching();
+            AssociatedObject = null;
+        }
     }
 
-    // Adding a behaviour attaches it to the element
+    // Adding a behaviour attaches it to the element, removing it detaches it
     public class BehaviorCollection : Collection<Behavior>
     {
         readonly UIElement element;
@@ -41,6 +48,12 @@ namespace System.Windows.Interactivity
         {
             base.InsertItem(index, item);
             item.Attach(element);
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            this[index].Detach();
+            base.RemoveItem(index);
         }
     }
 

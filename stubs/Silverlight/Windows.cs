@@ -33,8 +33,7 @@ namespace System.Windows
             set
             {
                 rootVisual = value;
-                foreach (var element in FrameworkElement.Tree((FrameworkElement)value, 0).Select(e => e.Element).ToList())
-                    element.OnLoaded();
+                FrameworkElement.Load((FrameworkElement)value);
             }
         }
 
@@ -158,6 +157,24 @@ namespace System.Windows
         {
             SizeChanged?.Invoke(this, new SizeChangedEventArgs());
             Loaded?.Invoke(this, new RoutedEventArgs());
+        }
+
+        internal bool IsOnScreen
+        {
+            get
+            {
+                var element = this;
+                while (element.Parent != null)
+                    element = element.Parent;
+                return element == Application.Current?.RootVisual;
+            }
+        }
+
+        // Puts the element and all under it on screen
+        internal static void Load(FrameworkElement root)
+        {
+            foreach (var element in Tree(root, 0).Select(e => e.Element).ToList())
+                element.OnLoaded();
         }
 
         // Every element under root, root first, in drawing order, with its depth
