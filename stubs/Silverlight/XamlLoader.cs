@@ -81,11 +81,13 @@ namespace System.Windows
                 else
                 {
                     var content = (FrameworkElement)Create(child, scope, assembly);
-                    content.Parent = (FrameworkElement)target;
                     if (target is Canvas canvas)
                         canvas.Children.Add(content);
                     else
+                    {
+                        content.Parent = (FrameworkElement)target;
                         ((UserControl)target).Content = content;
+                    }
                 }
             }
         }
