@@ -1,132 +1,212 @@
+/*
+ * Lets one element act as the paddle and keeps a static reference to it, with a bounding box built
+ * from its canvas position and size. Once the element has loaded, mouse moves anywhere over the
+ * root control center the paddle under the pointer and estimate its sideways speed. Each move also
+ * pushes the paddle out of any overlapping solid block, and SetX then clamps it to the play width.
+ * Clicks mirror the element. SolidBlock reads BoundingBox and calls SetX every frame, so both
+ * paths share oldX and the box.
+ */
 using System;
 using System.Windows;
-using System.Windows.Interactivity;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using System.Windows.Browser;
+using System.Windows.Interactivity;
 
 namespace SilverCircus
 {
-    public partial class Paddle: Behavior<FrameworkElement>
-    {
-        // Graphical
-        private Rect lastMove = new Rect(new Point(-1, -1), new Size());    // -1: no push
-        private FrameworkElement leftTrigger, rightTrigger;
-        private double friction = 320; // px/second^2
+	public enum PaddleState
+	{
+		LeftUp,
+		RightUp
+	}
 
-        // both the trigger rectangles and the paddle itself
-        private void AssociatedObject_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
-        {
-            Point p = e.GetPosition(AssociatedObject);
+	public partial class Paddle : Behavior<FrameworkElement>
+	{
+		/// <summary>
+		/// Only one Paddle may be attached at a time: OnAttached throws if this is already set,
+		/// OnDetaching clears it, and SolidBlock reads it on every frame.
+		/// </summary>
+		static Paddle instance = null;
+		public static Paddle GetInstance() { return instance; }
+		public Rect BoundingBox { get { return boundingBox; } }
+		public double VelocityX { get { return vx; } }
+		public PaddleState State { get { return state; } set { state = value; } }
 
-            // On paddle rotation
-            if (this.rightTrigger.Visibility==Visibility.Visible && 
-                Utilities.AreColliding(new Rect(p, new Size(1,1)), rightTrigger))
-            {
-                ToggleState();
-                rightTrigger.Visibility = Visibility.Collapsed;
-                e.Handled = true;
-            }
-            if(this.leftTrigger.Visibility==Visibility.Visible &&
-                Utilities.AreColliding(new Rect(p, new Size(1,1)), this.leftTrigger))
-            {
-                ToggleState();
-                leftTrigger.Visibility = Visibility.Collapsed;
-                e.Handled = true;
-            }
+		bool active = false;
+		Rect boundingBox = new Rect();
+		/// <summary>
+		/// MinValue means no mouse move has been seen yet, so the first move only records the time
+		/// and computes no speed.
+		/// </summary>
+		DateTime last = DateTime.MinValue;     // can record old mouse position and time
+		/// <summary>
+		/// Holds the x last written by SetX; both the speed and the side a block snaps the paddle
+		/// to are measured from it.
+		/// </summary>
+		double oldX = 0;
+		double vx = 0;
+		PaddleState state = PaddleState.RightUp;
 
-            // Control movement
-            if (Utilities.AreColliding(new Rect(e.GetPosition(null), new Size(1, 1)), boundingBox))
-            {
-                lastMove.X = p.X;
-                lastMove.Y = p.Y;
-            }
-            else
-            {
-                lastMove.X = -1;
-                lastMove.Y = -1;
-            }
+		/// <summary>
+		/// Set up in Loaded with ScaleX -1 about the element's horizontal center, so the element
+		/// flips in place: a width of 80 gives CenterX 40.
+		/// </summary>
+		ScaleTransform flipTransform = new ScaleTransform();
 
-            last = DateTime.Now;
-            vx = 0;
-        }
+		protected override void OnAttached()
+		{
+			base.OnAttached();
 
-        private void AssociatedObject_MouseMove(object sender, MouseEventArgs e)
-        {
-            if (lastMove.X != -1)
-            {
-                FrameworkElement parent = this.AssociatedObject;
-                Point p = e.GetPosition(parent);
+			if(instance != null)
+				throw new Exception("Cannot have more than one Paddle objects(yet)");
 
-                // X displacement and time
-                if (lastMove.X != -1)
-                {
-                    double dx = p.X - lastMove.X;
-                    long dt = (DateTime.Now - last).Ticks;
-                    last = DateTime.Now;
+			instance = this;
 
-                    // Transform to pixels and seconds; no time passed, no new speed
-                    if (dt > 0)
-                        vx = dx / (dt/10000000.0);
-                }
+			AssociatedObject.Loaded += new RoutedEventHandler(Loaded);
+			// Width and height are not known yet; Loaded and SizeChanged fill them in.
+			oldX = boundingBox.X = Canvas.GetLeft(AssociatedObject);
+			boundingBox.Y = Canvas.GetTop(AssociatedObject);
+			AssociatedObject.SizeChanged += new SizeChangedEventHandler(SizeChanged);
+			AssociatedObject.MouseLeftButtonDown +=new MouseButtonEventHandler(AssociatedObject_MouseLeftButtonDown);
+			// Register the event so we process pending moves
+			AssociatedObject.MouseMove += new MouseEventHandler(AssociatedObject_MouseMove);
+		}
 
-                lastMove.X = p.X;
-                lastMove.Y = p.Y;
-            }
-        }
+		void SizeChanged(object sender, SizeChangedEventArgs e)
+		{
+			boundingBox.Width = AssociatedObject.ActualWidth;
+			boundingBox.Height = AssociatedObject.ActualHeight;
+		}
 
-        // Called every frame so we can draw properly.  At modern monitor frame rates, this
-        // is way faster than any human can see or need to update the graphics.
-        private void CompositionTarget_Rendering(object sender, EventArgs e)
-        {
-            FrameworkElement parent = this.AssociatedObject;
+		void Loaded(object sender, RoutedEventArgs e)
+		{
+			boundingBox.Width = AssociatedObject.ActualWidth;
+			boundingBox.Height = AssociatedObject.ActualHeight;
+			// Handlers go on the root control rather than the paddle, so the pointer is tracked
+			// over the whole page; active records that they were added so OnDetaching removes them
+			// only then.
+			var parent = Application.Current.RootVisual as UserControl;
+			parent.MouseMove += new MouseEventHandler(parent_MouseMove);
+			parent.MouseLeftButtonDown += new MouseButtonEventHandler(MouseLeftButtonDown);
+			active = true;
+			System.Windows.Media.CompositionTarget.Rendering += new EventHandler(CompositionTarget_Rendering);
 
-            boundingBox.Width = parent.ActualWidth;
-            boundingBox.Height = parent.ActualHeight;
+			// The triggers are looked up in the page, which is the root visual by now
+			MainPage main = Application.Current.RootVisual as MainPage;
+			this.leftTrigger = main.FindName("PaddleLeft") as FrameworkElement;
+			this.rightTrigger = main.FindName("PaddleRight") as FrameworkElement;
 
-            if (lastMove.X != -1)
-            {
-                // Movement
-                double moveX = vx * 30/1000;
-                double x = boundingBox.X + moveX;
-                if ( x >=0 && x + boundingBox.Width <= Utilities.WIDTH-1)
-                {
-                    // True movement
-                    lastMove.X += moveX;
-                    boundingBox.X = x;
-                }
-                else 
-                {
-                    // Reached the ends, no movement available
-                    if ( boundingBox.X + boundingBox.Width > Utilities.WIDTH-1)
-                    {
-                         lastMove.X += Utilities.WIDTH-1-boundingBox.X-boundingBox.Width;
-                         boundingBox.X = Utilities.WIDTH-1-boundingBox.Width;
-                    }
-                    if ( boundingBox.X < 0)
-                    {
-                        lastMove.X -= boundingBox.X;
-                        boundingBox.X = 0;
-                    }
-                }
+			flipTransform.ScaleX = -1;
+			flipTransform.CenterX = AssociatedObject.ActualWidth / 2;
+		}
 
-                // Friction
-                if (state == PaddleState.LeftUp)
-                {
-                    vx -= friction / 30;
-                    if (vx < 0) vx = 0;
-                }
-                else if (state == PaddleState.RightUp)    
-                {
-                    vx += friction / 30;
-                    if (vx > 0) vx = 0;
-                }
-            }
+		void MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		{
+			ToggleState();
+		}
 
-            // Set the visual position
-            Canvas.SetLeft(parent, boundingBox.X);
-        }
-    }
+		public void ToggleState()
+		{
+			// LeftUp shows the mirrored element and RightUp the unmodified one.
+			if (state == PaddleState.RightUp)
+			{
+				state = PaddleState.LeftUp;
+				AssociatedObject.RenderTransform = flipTransform;
+			}
+			else
+			{
+				state = PaddleState.RightUp;
+				AssociatedObject.RenderTransform = null;
+			}
+
+		}
+
+		void parent_MouseMove(object sender, MouseEventArgs e)
+		{
+			// Paddle follows mouse pointer
+			double x = e.GetPosition(null).X - boundingBox.Width / 2;
+			// Subtracting half the width centers the paddle under the pointer: a pointer at 300
+			// with width 80 gives a left edge of 260. The box is updated first so the block test
+			// uses the new position.
+			boundingBox.X = x;
+
+			// how fast is pointer moving?
+			DateTime now = DateTime.Now;
+			if (last == DateTime.MinValue)
+				last = now;
+			else
+			{
+				// The elapsed time is taken in whole milliseconds. Moving from
+				// 260 to 270 in 25 ms gives vx = 10 / 0.025 = 400 pixels per second. A zero dt
+				// keeps the previous vx, and vx is taken before any block or edge clamping.
+				double dt = Math.Floor((now - last).TotalMilliseconds) / 1000.0;
+				if (dt > 0)
+					vx = (x - oldX) / dt;
+
+				last = now;
+			}
+
+			// prevent paddle from entering any solid blocks
+			foreach (var block in SolidBlock.GetBlocks())
+			{
+				var blockBox = block.BoundingBox;
+
+				if (Utilities.AreColliding(blockBox, boundingBox))
+				{
+					// The side comes from where the paddle was before this move. If oldX lies
+					// right of the block's left edge, the paddle goes against the block's right
+					// side; otherwise it goes against the left side. Only the first overlapping
+					// block is handled.
+					x = oldX > blockBox.X ? blockBox.Right : blockBox.Left - boundingBox.Width;
+					break;
+				}
+			}
+
+			// limit window so paddle doesn't move off left or right
+			SetX(x);
+		}
+
+		/// <summary>
+		/// Clamps x to the range from 0 to the root width minus the paddle width, then stores it in
+		/// oldX and the box and moves the element. Both mouse moves and block pushes end here.
+		/// </summary>
+		public void SetX(double x)
+		{
+			if (x < 0)
+				x = 0;
+
+			var parent = Application.Current.RootVisual as UserControl;
+			// Uses the root control's Width property as the right edge of the play area.
+			if (x + boundingBox.Width > parent.Width)
+				x = parent.Width - boundingBox.Width;
+
+			oldX = boundingBox.X = x;
+			Canvas.SetLeft(AssociatedObject, x);
+		}
+
+		protected override void OnDetaching()
+		{
+			base.OnDetaching();
+
+			// Cleared so that another Paddle can attach later.
+			instance = null;
+
+			// remove event
+			AssociatedObject.Loaded -= new RoutedEventHandler(Loaded);
+			AssociatedObject.SizeChanged -= new SizeChangedEventHandler(SizeChanged);
+			AssociatedObject.MouseLeftButtonDown -= new MouseButtonEventHandler(AssociatedObject_MouseLeftButtonDown);
+			AssociatedObject.MouseMove -= new MouseEventHandler(AssociatedObject_MouseMove);
+			System.Windows.Media.CompositionTarget.Rendering -= new EventHandler(CompositionTarget_Rendering);
+
+			if (active)
+			{
+				var parent = Application.Current.RootVisual as UserControl;
+				parent.MouseMove -= new MouseEventHandler(parent_MouseMove);
+				parent.MouseLeftButtonDown -= new MouseButtonEventHandler(MouseLeftButtonDown);
+				active = false;
+			}
+		}
+	}
 }
