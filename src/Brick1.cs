@@ -4,7 +4,7 @@ namespace SilverCircus
 {
     public class Brick1: Brick
     {
-        new private static List<Brick> bricks = new List<Brick>();
+        private static List<Brick> bricks = new List<Brick>();
 
         protected override List<Brick> getBricks()
         {
