@@ -23,16 +23,13 @@ namespace SilverCircus
  
         private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
         {
-            UIElement root = Application.Current.RootVisual as UIElement;
-
             // Hook up the mouse event so we know when mouse is down
-            root.MouseLeftButtonDown += new MouseButtonEventHandler(parent_MouseLeftButtonDown);
+            Application.Current.RootVisual.MouseLeftButtonDown += new MouseButtonEventHandler(parent_MouseLeftButtonDown);
         }
  
         private void parent_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            UIElement parent = AssociatedObject as UIElement;
-            parent.Visibility = Visibility.Collapsed;
+            AssociatedObject.Visibility = Visibility.Collapsed;
         }
  
         protected override void OnDetaching()
@@ -50,8 +47,7 @@ namespace SilverCircus
         {
             foreach (InitialHelp i in instances)
             {
-                UIElement parent = i.AssociatedObject as UIElement;
-                parent.Visibility = Visibility.Visible;
+                i.AssociatedObject.Visibility = Visibility.Visible;
             }
         }
         #endregion Static Methods

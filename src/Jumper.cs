@@ -92,10 +92,8 @@ namespace SilverCircus
             }
             
 
-            UIElement root = Application.Current.RootVisual;
- 
             // Hook up the mouse event so we know when mouse is down
-            root.MouseLeftButtonDown += new MouseButtonEventHandler(MouseLeftButtonDown);
+            Application.Current.RootVisual.MouseLeftButtonDown += new MouseButtonEventHandler(MouseLeftButtonDown);
  
         }
 

@@ -57,8 +57,7 @@ namespace SilverCircus
         {
             if (lastMove.X != -1)
             {
-                FrameworkElement parent = this.AssociatedObject;
-                Point p = e.GetPosition(parent);
+                Point p = e.GetPosition(AssociatedObject);
 
                 // X displacement and time
                 if (lastMove.X != -1)

@@ -94,9 +94,8 @@ namespace SilverCircus
 			System.Windows.Media.CompositionTarget.Rendering += new EventHandler(CompositionTarget_Rendering);
 
 			// The triggers are looked up in the page, which is the root visual by now
-			MainPage main = Application.Current.RootVisual as MainPage;
-			this.leftTrigger = main.FindName("PaddleLeft") as FrameworkElement;
-			this.rightTrigger = main.FindName("PaddleRight") as FrameworkElement;
+			this.leftTrigger = parent.FindName("PaddleLeft") as FrameworkElement;
+			this.rightTrigger = parent.FindName("PaddleRight") as FrameworkElement;
 
 			flipTransform.ScaleX = -1;
 			flipTransform.CenterX = AssociatedObject.ActualWidth / 2;

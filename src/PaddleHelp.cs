@@ -27,26 +27,21 @@ namespace SilverCircus
 
          private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
         {
-            UIElement root = Application.Current.RootVisual as UIElement;
-
             // Hook up the mouse event so we know when mouse is down
-            root.MouseLeftButtonDown += new MouseButtonEventHandler(parent_MouseLeftButtonDown);
+            Application.Current.RootVisual.MouseLeftButtonDown += new MouseButtonEventHandler(parent_MouseLeftButtonDown);
          }
  
         private void parent_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            UIElement parent = AssociatedObject as UIElement;
-            parent.Visibility = Visibility.Collapsed;
+            AssociatedObject.Visibility = Visibility.Collapsed;
         }
 
         private void CompositionTarget_Rendering(object sender, EventArgs e)
         {
-            UIElement parent = AssociatedObject as UIElement;
-
             Paddle paddle = Paddle.GetInstance();
             double x = paddle.BoundingBox.X + paddle.BoundingBox.Width/2;
   
-            Canvas.SetLeft(parent, x);
+            Canvas.SetLeft(AssociatedObject, x);
         }
  
         protected override void OnDetaching()
@@ -65,8 +60,7 @@ namespace SilverCircus
         {
             foreach (PaddleHelp i in instances)
             {
-                UIElement parent = i.AssociatedObject as UIElement;
-                parent.Visibility = Visibility.Visible;
+                i.AssociatedObject.Visibility = Visibility.Visible;
             }
         }
         #endregion Static Methods
