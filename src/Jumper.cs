@@ -77,7 +77,6 @@ namespace SilverCircus
         }
 
 
-        #region Static Methods
         private void Loaded(object sender, RoutedEventArgs e)
         {
             FrameworkElement parent = this.AssociatedObject;
@@ -97,6 +96,7 @@ namespace SilverCircus
  
         }
 
+        #region Static Methods
         public static void Reset() 
         {
             foreach (Jumper j in jumpers)
